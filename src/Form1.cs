@@ -157,7 +157,7 @@ namespace mesh
 				tbUser.Text = user;
 				// The stored password is decrypted with the same key before being shown and used
 				// for WMI logons.
-				tbPass.Text = EncDec.Decrypt(pass,"ENCRYPTION_KEY_PLACEHOLDER"); //decode password and set in the UI
+				tbPass.Text = EncDec.Decrypt(pass,"mEsH"); //decode password and set in the UI
 				tbMain.Text = ipaddress;
 				tbBegin.Text = ipaddressfrom;
 				tbEnd.Text = ipaddressto;
