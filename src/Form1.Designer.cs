@@ -132,6 +132,7 @@ namespace mesh
 		private System.Windows.Forms.MenuItem hideMenu;
 		private System.Windows.Forms.MenuItem exitMenu;
 		private CustomUIControls.TaskbarNotifier taskbarNotifier2;
+		private System.Windows.Forms.ToolTip toolTip1;
 
 		public Form1()
 		{
@@ -287,6 +288,7 @@ namespace mesh
 			this.hideMenu = new System.Windows.Forms.MenuItem();
 			this.exitMenu = new System.Windows.Forms.MenuItem();
 			this.taskbarNotifier2 = new CustomUIControls.TaskbarNotifier();
+			this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
 			this.SuspendLayout();
 			// 
 			// tabControl1
@@ -331,7 +333,7 @@ namespace mesh
 			this.label1.Text = "Network";
 			this.tbMain.Location = new System.Drawing.Point(64, 6);
 			this.tbMain.Size = new System.Drawing.Size(112, 20);
-			this.toolTip(this.tbMain, "Network prefix, e.g. 192.168.101.");
+			this.toolTip1.SetToolTip(this.tbMain, "Network prefix, e.g. 192.168.101.");
 			this.tbBegin.Location = new System.Drawing.Point(180, 6);
 			this.tbBegin.Size = new System.Drawing.Size(40, 20);
 			this.label2.Location = new System.Drawing.Point(224, 10);
@@ -500,14 +502,14 @@ namespace mesh
 			this.panel3.Size = new System.Drawing.Size(760, 64);
 			this.comboBox2.Location = new System.Drawing.Point(8, 8);
 			this.comboBox2.Size = new System.Drawing.Size(160, 21);
-			this.toolTip(this.comboBox2, "Computer");
+			this.toolTip1.SetToolTip(this.comboBox2, "Computer");
 			this.button12.Location = new System.Drawing.Point(176, 7);
 			this.button12.Size = new System.Drawing.Size(96, 23);
 			this.button12.Text = "Get interfaces";
 			this.button12.Click += new System.EventHandler(this.button12_Click);
 			this.comboBox3.Location = new System.Drawing.Point(8, 36);
 			this.comboBox3.Size = new System.Drawing.Size(264, 21);
-			this.toolTip(this.comboBox3, "Interface");
+			this.toolTip1.SetToolTip(this.comboBox3, "Interface");
 			this.button11.Location = new System.Drawing.Point(280, 35);
 			this.button11.Text = "Add";
 			this.button11.Click += new System.EventHandler(this.button11_Click);
@@ -540,11 +542,11 @@ namespace mesh
 			this.panel4.Size = new System.Drawing.Size(760, 64);
 			this.comboBox1.Location = new System.Drawing.Point(8, 8);
 			this.comboBox1.Size = new System.Drawing.Size(160, 21);
-			this.toolTip(this.comboBox1, "Computer");
+			this.toolTip1.SetToolTip(this.comboBox1, "Computer");
 			this.tbProcess.Location = new System.Drawing.Point(8, 36);
 			this.tbProcess.Size = new System.Drawing.Size(160, 20);
 			this.tbProcess.Text = "notepad.exe";
-			this.toolTip(this.tbProcess, "Process to kill");
+			this.toolTip1.SetToolTip(this.tbProcess, "Process to kill");
 			this.button6.Location = new System.Drawing.Point(176, 35);
 			this.button6.Text = "Add";
 			this.button6.Click += new System.EventHandler(this.button6_Click);
@@ -596,7 +598,7 @@ namespace mesh
 			this.tbWUmac.Size = new System.Drawing.Size(120, 20);
 			this.button13.Location = new System.Drawing.Point(392, 25);
 			this.button13.Text = "Add";
-			this.toolTip(this.button13, "Looks up the MAC address and adds the computer");
+			this.toolTip1.SetToolTip(this.button13, "Looks up the MAC address and adds the computer");
 			this.button13.Click += new System.EventHandler(this.button13_Click_1);
 			this.grid3.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.grid3.Name = "grid3";
@@ -803,13 +805,6 @@ namespace mesh
 			this.ResumeLayout(false);
 		}
 		#endregion
-
-		private void toolTip(Control control, string text)
-		{
-			if (toolTip1 == null) toolTip1 = new ToolTip(this.components);
-			toolTip1.SetToolTip(control, text);
-		}
-		private ToolTip toolTip1;
 
 		/// <summary>
 		/// The main entry point for the application.

@@ -17,6 +17,17 @@ namespace System.Management
 	{
 		[DllImport("libc", SetLastError = true)]
 		static extern int kill(int pid, int sig);
+		[DllImport("libc")]
+		static extern int readlink(string path, byte[] buffer, int size);
+
+		// The program's file name, as Process.ProcessName gives it under Mono; the kernel's
+		// command name where the program can't be read (kernel threads).
+		static string ProcessName(string dir)
+		{
+			byte[] buffer = new byte[4096];
+			int n = readlink(dir + "/exe", buffer, buffer.Length);
+			return n > 0 ? Path.GetFileName(System.Text.Encoding.UTF8.GetString(buffer, 0, n)) : Read(dir + "/comm");
+		}
 
 		internal static bool IsLocal(string host)
 		{
@@ -40,7 +51,7 @@ namespace System.Management
 					foreach (string dir in Directory.GetDirectories("/proc"))
 					{
 						uint pid;
-						string name = Read(dir + "/comm");
+						string name = ProcessName(dir);
 						if (uint.TryParse(Path.GetFileName(dir), out pid) && name != null)
 							list.Add(Obj("Win32_Process", "Caption", name + ".exe", "Name", name + ".exe", "ProcessId", pid));
 					}
