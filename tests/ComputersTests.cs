@@ -78,5 +78,31 @@ namespace mesh.tests
 				Assert.NotEqual("", Get<TextBox>(form, "tbCDResult").Text);
 			}
 		}
+
+		[Fact]
+		public void AMachineThatIsNotThereGivesTheWmiWarningAndIsDeselected()
+		{
+			using (Form1 form = Open())
+			{
+				Get<TabControl>(form, "tabControl2").SelectedTab = Get<TabPage>(form, "tbpServices");
+				Get<Label>(form, "label3").Text = "nosuchhost";
+				// The warning is modal: a timer answers it.
+				bool warned = false;
+				Timer answer = new Timer();
+				answer.Interval = 500;
+				answer.Tick += delegate
+				{
+					Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "WMI");
+					if (box == null) return;
+					warned = true;
+					box.Close();
+				};
+				answer.Start();
+				Click(form, "menuItem7_Click");
+				answer.Stop();
+				Assert.True(warned);
+				Assert.Equal("---.---.---.---", Get<Label>(form, "label3").Text);
+			}
+		}
 	}
 }

@@ -95,8 +95,11 @@ namespace mesh.tests
 			using (Form1 form = Open())
 			{
 				ipmonitor monitor = Monitor(form);
-				Get<TextBox>(monitor, "tbHost").Text = "localhost";
-				Click(monitor, "button1_Click");
+				foreach (string host in new string[] { "localhost", "127.0.0.1" })
+				{
+					Get<TextBox>(monitor, "tbHost").Text = host;
+					Click(monitor, "button1_Click");
+				}
 				Get<RadioButton>(monitor, "rbAlertMail").Checked = true;
 				Get<TextBox>(monitor, "tbMailAlertRecipient").Text = "ops@mesh.example";
 				Get<RadioButton>(form, "rbExit").Checked = true;
@@ -105,11 +108,15 @@ namespace mesh.tests
 			using (Form1 form = Open(false))
 			{
 				ipmonitor monitor = Monitor(form);
-				Assert.Equal("localhost", Get<ListView>(monitor, "listView1").Items[0].Text);
+				ListView list = Get<ListView>(monitor, "listView1");
+				Assert.Equal("localhost", list.Items[0].Text);
 				Assert.True(Get<RadioButton>(monitor, "rbAlertMail").Checked);
 				Assert.Equal("ops@mesh.example", Get<TextBox>(monitor, "tbMailAlertRecipient").Text);
+				list.Items[0].Selected = true;
+				Click(monitor, "menuItem1_Click");
+				Assert.Single(list.Items);
 				Click(monitor, "menuItem2_Click");
-				Assert.Empty(Get<ListView>(monitor, "listView1").Items);
+				Assert.Empty(list.Items);
 			}
 		}
 	}
