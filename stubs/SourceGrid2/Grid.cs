@@ -144,10 +144,13 @@ namespace SourceGrid2
 
 		CellBase CellAt(Point p)
 		{
-			for (int r = 0; r < rows.Count; r++)
-				for (int c = 0; c < widths.Length; c++)
-					if (CellRectangle(r, c).Contains(p))
-						return rows[r][c];
+			int y = p.Y - AutoScrollPosition.Y;
+			int r = y / RowHeight;
+			if (y < 0 || r >= rows.Count)
+				return null;
+			for (int c = 0; c < widths.Length; c++)
+				if (CellRectangle(r, c).Contains(p))
+					return rows[r][c];
 			return null;
 		}
 
