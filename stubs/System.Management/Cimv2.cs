@@ -51,8 +51,10 @@ namespace System.Management
 					foreach (string dir in Directory.GetDirectories("/proc"))
 					{
 						uint pid;
+						if (!uint.TryParse(Path.GetFileName(dir), out pid))
+							continue;
 						string name = ProcessName(dir);
-						if (uint.TryParse(Path.GetFileName(dir), out pid) && name != null)
+						if (name != null)
 							list.Add(Obj("Win32_Process", "Caption", name + ".exe", "Name", name + ".exe", "ProcessId", pid));
 					}
 					break;
