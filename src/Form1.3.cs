@@ -165,7 +165,7 @@ namespace mesh
 						name = System.Net.Dns.GetHostEntry(ip).HostName;
 					}
 					catch (Exception) { }
-					AddComputer(ip, name, reply.RoundtripTime + " ms");
+					Invoke(new MethodInvoker(delegate { AddComputer(ip, name, reply.RoundtripTime + " ms"); }));
 				}
 				sbpLabel.Text = "Scan done.";
 			}

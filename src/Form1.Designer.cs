@@ -39,9 +39,9 @@ namespace mesh
 		private Tracker.TrackerControl tracker1;
 		private Tracker.TrackerControl tracker2;
 		private Tracker.TrackerControl tracker3;
-		private System.Windows.Forms.TextBox tbHWcpu;
-		private System.Windows.Forms.TextBox tbHWmem;
-		private System.Windows.Forms.TextBox tbHWhdd;
+		private WorkerTextBox tbHWcpu;
+		private WorkerTextBox tbHWmem;
+		private WorkerTextBox tbHWhdd;
 		private System.Windows.Forms.ComboBox cbFixedDisks2;
 		private System.Windows.Forms.TabPage tbpServices;
 		private System.Windows.Forms.ListView listView1;
@@ -68,14 +68,14 @@ namespace mesh
 		private System.Windows.Forms.Button button11;
 		private System.Windows.Forms.Button button10;
 		private SourceGrid2.Grid grid2;
-		private System.Windows.Forms.TextBox tbLog2;
+		private WorkerTextBox tbLog2;
 		private System.Windows.Forms.Panel panel4;
 		private System.Windows.Forms.ComboBox comboBox1;
 		private System.Windows.Forms.TextBox tbProcess;
 		private System.Windows.Forms.Button button6;
 		private System.Windows.Forms.Button button7;
 		private SourceGrid2.Grid gridList;
-		private System.Windows.Forms.TextBox tbLog;
+		private WorkerTextBox tbLog;
 		private System.Windows.Forms.Panel panel5;
 		private System.Windows.Forms.Label label7;
 		private System.Windows.Forms.Label label8;
@@ -114,7 +114,7 @@ namespace mesh
 		private System.Windows.Forms.LinkLabel linkLabel1;
 		private System.Windows.Forms.LinkLabel linkLabel2;
 		private System.Windows.Forms.StatusBar statusBar1;
-		public System.Windows.Forms.StatusBarPanel sbpLabel;
+		public WorkerStatusBarPanel sbpLabel;
 		private System.Windows.Forms.StatusBarPanel sbpGuardianStatus;
 		private System.Windows.Forms.StatusBarPanel sbpNetFlowStatus;
 		public System.Windows.Forms.StatusBarPanel sbpZapperStatus;
@@ -195,9 +195,9 @@ namespace mesh
 			this.tracker1 = new Tracker.TrackerControl();
 			this.tracker2 = new Tracker.TrackerControl();
 			this.tracker3 = new Tracker.TrackerControl();
-			this.tbHWcpu = new System.Windows.Forms.TextBox();
-			this.tbHWmem = new System.Windows.Forms.TextBox();
-			this.tbHWhdd = new System.Windows.Forms.TextBox();
+			this.tbHWcpu = new WorkerTextBox();
+			this.tbHWmem = new WorkerTextBox();
+			this.tbHWhdd = new WorkerTextBox();
 			this.cbFixedDisks2 = new System.Windows.Forms.ComboBox();
 			this.tbpServices = new System.Windows.Forms.TabPage();
 			this.listView1 = new System.Windows.Forms.ListView();
@@ -224,14 +224,14 @@ namespace mesh
 			this.button11 = new System.Windows.Forms.Button();
 			this.button10 = new System.Windows.Forms.Button();
 			this.grid2 = new SourceGrid2.Grid();
-			this.tbLog2 = new System.Windows.Forms.TextBox();
+			this.tbLog2 = new WorkerTextBox();
 			this.panel4 = new System.Windows.Forms.Panel();
 			this.comboBox1 = new System.Windows.Forms.ComboBox();
 			this.tbProcess = new System.Windows.Forms.TextBox();
 			this.button6 = new System.Windows.Forms.Button();
 			this.button7 = new System.Windows.Forms.Button();
 			this.gridList = new SourceGrid2.Grid();
-			this.tbLog = new System.Windows.Forms.TextBox();
+			this.tbLog = new WorkerTextBox();
 			this.panel5 = new System.Windows.Forms.Panel();
 			this.label7 = new System.Windows.Forms.Label();
 			this.label8 = new System.Windows.Forms.Label();
@@ -270,7 +270,7 @@ namespace mesh
 			this.linkLabel1 = new System.Windows.Forms.LinkLabel();
 			this.linkLabel2 = new System.Windows.Forms.LinkLabel();
 			this.statusBar1 = new System.Windows.Forms.StatusBar();
-			this.sbpLabel = new System.Windows.Forms.StatusBarPanel();
+			this.sbpLabel = new WorkerStatusBarPanel();
 			this.sbpGuardianStatus = new System.Windows.Forms.StatusBarPanel();
 			this.sbpNetFlowStatus = new System.Windows.Forms.StatusBarPanel();
 			this.sbpZapperStatus = new System.Windows.Forms.StatusBarPanel();
@@ -813,6 +813,49 @@ namespace mesh
 		static void Main()
 		{
 			Application.Run(new Form1());
+		}
+	}
+
+	/// <summary>
+	/// A text box that worker threads write to: their Text and AppendText run on the form's
+	/// thread (a box on a page never shown has no window of its own), or at once when the form
+	/// has no window (yet, or any more).
+	/// </summary>
+	public class WorkerTextBox : System.Windows.Forms.TextBox
+	{
+		bool HandToForm(MethodInvoker update)
+		{
+			Control form = TopLevelControl;
+			if (form == null || !form.InvokeRequired || !form.IsHandleCreated) return false;
+			form.BeginInvoke(update);
+			return true;
+		}
+
+		public new void AppendText(string text)
+		{
+			if (!HandToForm(delegate { base.AppendText(text); })) base.AppendText(text);
+		}
+
+		public override string Text
+		{
+			get { return base.Text; }
+			set { if (!HandToForm(delegate { base.Text = value; })) base.Text = value; }
+		}
+	}
+
+	/// <summary>
+	/// A status bar panel that worker threads write to: its Text is set on the status bar's thread.
+	/// </summary>
+	public class WorkerStatusBarPanel : System.Windows.Forms.StatusBarPanel
+	{
+		public new string Text
+		{
+			get { return base.Text; }
+			set
+			{
+				if (Parent != null && Parent.InvokeRequired && Parent.IsHandleCreated) Parent.BeginInvoke(new MethodInvoker(delegate { base.Text = value; }));
+				else base.Text = value;
+			}
 		}
 	}
 }

@@ -573,15 +573,19 @@ namespace mesh
 			{
 				try
 				{
-					base.SuspendLayout();
+					Invoke(new MethodInvoker(delegate {
+						base.SuspendLayout();
+					}));
 					bool ok=false;
 					string[] header_list;
 
 					bool error_in_path=false;
 					if( MyFunctions.is_xp_os())
 					{
-						this.listView4.SuspendLayout();
-						this.listView4.BeginUpdate();
+						Invoke(new MethodInvoker(delegate {
+							this.listView4.SuspendLayout();
+							this.listView4.BeginUpdate();
+						}));
 
 						Disconnecter.CMIB_TCPEXTABLE table=Disconnecter.GetTcpExTable();
 						
@@ -590,141 +594,143 @@ namespace mesh
 							return;
 						}
 
-						header_list = new string[]{"Process Name","PID" ,"Local Addr", "Port", 
-							"Remote Addr","Port", "State", "Process path"};
+						Invoke(new MethodInvoker(delegate {
+							header_list = new string[]{"Process Name","PID" ,"Local Addr", "Port", 
+								"Remote Addr","Port", "State", "Process path"};
 					
-							this.set_columns_header(header_list);
+								this.set_columns_header(header_list);
 
-						int i=0;
-						for(i=0; i < table.dwNumEntries; i++)
-						{
-
-							if(table.table[i].pProcess != null && table.table[i].get_localip() != "0.0.0.0")
+							int i=0;
+							for(i=0; i < table.dwNumEntries; i++)
 							{
-								string local_ip = table.table[i].get_localip();
-								string local_port = table.table[i].get_local_port().ToString();
 
-								string remote_ip = table.table[i].get_remoteip();
-								string remote_port = table.table[i].get_remote_port().ToString();
-
-								// ok turns true only after a successful close, and a closed
-								// connection is then neither listed nor matched against existing
-								// rows.
-								ok =false;
-								int td=0;
-								for(td=0; td < this.lvDenyIP.Items.Count; td++)
+								if(table.table[i].pProcess != null && table.table[i].get_localip() != "0.0.0.0")
 								{
-									// Deny entries match on exact text, so a partial address such
-									// as "192.168.101." never matches, and unchecked entries are
-									// ignored.
-									if(this.lvDenyIP.Items[td].Text == remote_ip && this.lvDenyIP.Items[td].Checked == true)
+									string local_ip = table.table[i].get_localip();
+									string local_port = table.table[i].get_local_port().ToString();
+
+									string remote_ip = table.table[i].get_remoteip();
+									string remote_port = table.table[i].get_remote_port().ToString();
+
+									// ok turns true only after a successful close, and a closed
+									// connection is then neither listed nor matched against existing
+									// rows.
+									ok =false;
+									int td=0;
+									for(td=0; td < this.lvDenyIP.Items.Count; td++)
 									{
-										string probe = this.lvDenyIP.Items[td].SubItems[1].Text;
-										// The port column holds either "all" or a single port
-										// compared as a string with the remote port.
-										if(probe == "all" || probe == remote_port)
+										// Deny entries match on exact text, so a partial address such
+										// as "192.168.101." never matches, and unchecked entries are
+										// ignored.
+										if(this.lvDenyIP.Items[td].Text == remote_ip && this.lvDenyIP.Items[td].Checked == true)
 										{
-											// Connection strings use the form
-											// "localip:port-remoteip:port-X-X", and a return of 0
-											// means the connection was closed.
-											int s =Disconnecter.CloseConnection(local_ip+":"+local_port+"-"+remote_ip+":"+remote_port+"-X-X");
-											if(s == 0)
+											string probe = this.lvDenyIP.Items[td].SubItems[1].Text;
+											// The port column holds either "all" or a single port
+											// compared as a string with the remote port.
+											if(probe == "all" || probe == remote_port)
 											{
-												this.parentForm.messages4notifier.Add("Refused "+remote_ip+"!");
-												ok = true;
+												// Connection strings use the form
+												// "localip:port-remoteip:port-X-X", and a return of 0
+												// means the connection was closed.
+												int s =Disconnecter.CloseConnection(local_ip+":"+local_port+"-"+remote_ip+":"+remote_port+"-X-X");
+												if(s == 0)
+												{
+													this.parentForm.messages4notifier.Add("Refused "+remote_ip+"!");
+													ok = true;
+												}
 											}
 										}
 									}
-								}
 
-								if(!ok)
-								{
-
-									string path="";
-									// System starts with the default icon because it has no main
-									// module path to read.
-									int index=this.get_image_list_index(this.default_system_app);
-									if(table.table[i].pProcess.ProcessName != "System")
+									if(!ok)
 									{
-										try
-										{
-											path=table.table[i].pProcess.MainModule.FileName;
-										
-											index = this.get_image_list_index(path	);
-										}
-										catch
-										{
-											path="";
-											index = this.get_image_list_index(this.default_system_app	);
-											error_in_path = true;
-										}
-									}
 
-									ListViewItem lvi = new ListViewItem(table.table[i].pProcess.ProcessName, index);
-									lvi.SubItems.AddRange(new string[] { table.table[i].dwProcessId.ToString(),
-										local_ip,local_port,
-										remote_ip,remote_port,table.table[i].get_state(), path});
+										string path="";
+										// System starts with the default icon because it has no main
+										// module path to read.
+										int index=this.get_image_list_index(this.default_system_app);
+										if(table.table[i].pProcess.ProcessName != "System")
+										{
+											try
+											{
+												path=table.table[i].pProcess.MainModule.FileName;
+										
+												index = this.get_image_list_index(path	);
+											}
+											catch
+											{
+												path="";
+												index = this.get_image_list_index(this.default_system_app	);
+												error_in_path = true;
+											}
+										}
+
+										ListViewItem lvi = new ListViewItem(table.table[i].pProcess.ProcessName, index);
+										lvi.SubItems.AddRange(new string[] { table.table[i].dwProcessId.ToString(),
+											local_ip,local_port,
+											remote_ip,remote_port,table.table[i].get_state(), path});
 
 									
-									//check where they exist  legacy or new !
-									bool exists=false;
+										//check where they exist  legacy or new !
+										bool exists=false;
 
-									for(int l=0; l<this.listView4.Items.Count; l++)
-									{
-										ListViewItem t = this.listView4.Items[l];
+										for(int l=0; l<this.listView4.Items.Count; l++)
+										{
+											ListViewItem t = this.listView4.Items[l];
 										
-										// A row's identity is the process name, PID and both
-										// endpoints; state is not part of it, so a state change
-										// updates no row here.
-										if( t.Text == table.table[i].pProcess.ProcessName &&
-											t.SubItems[1].Text == table.table[i].dwProcessId.ToString() &&
-											t.SubItems[2].Text == table.table[i].get_localip() &&
-											t.SubItems[3].Text ==table.table[i].get_local_port().ToString() &&
-											t.SubItems[4].Text == table.table[i].get_remoteip() &&
-											t.SubItems[5].Text == table.table[i].get_remote_port().ToString()
+											// A row's identity is the process name, PID and both
+											// endpoints; state is not part of it, so a state change
+											// updates no row here.
+											if( t.Text == table.table[i].pProcess.ProcessName &&
+												t.SubItems[1].Text == table.table[i].dwProcessId.ToString() &&
+												t.SubItems[2].Text == table.table[i].get_localip() &&
+												t.SubItems[3].Text ==table.table[i].get_local_port().ToString() &&
+												t.SubItems[4].Text == table.table[i].get_remoteip() &&
+												t.SubItems[5].Text == table.table[i].get_remote_port().ToString()
 											
-											)
-										{
-											// The check uses the state text saved when the row was
-											// first added, not the state just read, and the row
-											// counts as existing even when it is removed.
-											if(t.SubItems[6].Text != "LISTENING" && 
-									            t.SubItems[6].Text != "ESTABLISHED")
+												)
 											{
-												this.listView4.Items.Remove(t);
+												// The check uses the state text saved when the row was
+												// first added, not the state just read, and the row
+												// counts as existing even when it is removed.
+												if(t.SubItems[6].Text != "LISTENING" && 
+										            t.SubItems[6].Text != "ESTABLISHED")
+												{
+													this.listView4.Items.Remove(t);
+												}
+												exists = true;
+												break;
 											}
-											exists = true;
-											break;
 										}
-									}
-									if(!exists)
-									{
-										this.listView4.Items.Add(lvi);
-									}
+										if(!exists)
+										{
+											this.listView4.Items.Add(lvi);
+										}
 
 									
+									}
 								}
 							}
-						}
-						if(error_in_path)
-						{
-							this.parentForm.sbpLabel.Text = "Warning all processes paths couldn't be retrieved. This can be due to a privilege lacks.";
-						}
-						this.mmib_tcp_ext_table = table;
+							if(error_in_path)
+							{
+								this.parentForm.sbpLabel.Text = "Warning all processes paths couldn't be retrieved. This can be due to a privilege lacks.";
+							}
+							this.mmib_tcp_ext_table = table;
 
-						// Width -1 fits each column to its longest item, and -2 on the last column
-						// sizes it to its header and fills the remaining space.
-						this.listView4.Columns[0].Width = -1;
-						this.listView4.Columns[1].Width = -1;
-						this.listView4.Columns[2].Width = -1;
-						this.listView4.Columns[3].Width = -1;
-						this.listView4.Columns[4].Width = -1;
-						this.listView4.Columns[5].Width = -1;
-						this.listView4.Columns[6].Width = -1;
-						this.listView4.Columns[7].Width = -2;
+							// Width -1 fits each column to its longest item, and -2 on the last column
+							// sizes it to its header and fills the remaining space.
+							this.listView4.Columns[0].Width = -1;
+							this.listView4.Columns[1].Width = -1;
+							this.listView4.Columns[2].Width = -1;
+							this.listView4.Columns[3].Width = -1;
+							this.listView4.Columns[4].Width = -1;
+							this.listView4.Columns[5].Width = -1;
+							this.listView4.Columns[6].Width = -1;
+							this.listView4.Columns[7].Width = -2;
 
-						this.listView4.EndUpdate();
-						this.listView4.ResumeLayout();
+							this.listView4.EndUpdate();
+							this.listView4.ResumeLayout();
+						}));
 					}
 					else// win98 + only ip - port info
 					{
@@ -733,112 +739,116 @@ namespace mesh
 							Disconnecter.State st = Disconnecter.State.All;
 							Disconnecter.MIB_TCPROW[] w0w=Disconnecter.getTcpTable();
 							
-							System.Collections.ArrayList als=new System.Collections.ArrayList();
+							Invoke(new MethodInvoker(delegate {
+								System.Collections.ArrayList als=new System.Collections.ArrayList();
 
 	
 			
-							header_list = new string[] {"Local IP","Port" ,
-														   "Remote IP", "Port", 
-														   "State"};
-							this.set_columns_header(header_list);						
+								header_list = new string[] {"Local IP","Port" ,
+															   "Remote IP", "Port", 
+															   "State"};
+								this.set_columns_header(header_list);						
 
-							for(int i=0; i< w0w.Length; i++)
-							{
+								for(int i=0; i< w0w.Length; i++)
+								{
 
-								Disconnecter.MIB_TCPROW r0w = (Disconnecter.MIB_TCPROW)w0w[i];
-								string local_ip=Disconnecter.IPIntToString(r0w.dwLocalAddr);
+									Disconnecter.MIB_TCPROW r0w = (Disconnecter.MIB_TCPROW)w0w[i];
+									string local_ip=Disconnecter.IPIntToString(r0w.dwLocalAddr);
 								
-								if(local_ip == "0.0.0.0")
-								{
-									break;
-								}
-								string local_port=(Disconnecter.ntohs(r0w.dwLocalPort)).ToString();
-
-								string remote_ip=Disconnecter.IPIntToString(r0w.dwRemoteAddr);
-								string remote_port=(Disconnecter.ntohs(r0w.dwRemotePort)).ToString();
-
-								//check ip:port exist in deny list
-
-								ok =false;
-								for(int td=0; td < this.lvDenyIP.Items.Count; td++)
-								{
-									if(this.lvDenyIP.Items[td].Text == remote_ip && 
-										this.lvDenyIP.Items[td].Checked == true)
+									if(local_ip == "0.0.0.0")
 									{
-										string probe = this.lvDenyIP.Items[td].SubItems[1].Text;
-										if(probe == "all" || probe == remote_port)
-										{
-											int s =Disconnecter.CloseConnection(local_ip+":"+local_port+"-"+remote_ip+":"+remote_port+"-X-X");
-											if(s == 0)
-											{
-												ok = true;
-												this.parentForm.messages4notifier.Add("Refused "+remote_ip+"!");
-											}
-										}
+										break;
 									}
-								}
+									string local_port=(Disconnecter.ntohs(r0w.dwLocalPort)).ToString();
 
-								if(!ok)
-								{
-									// st is always All here, so every state passes this filter.
-									if(st == Disconnecter.State.All || st == (Disconnecter.State)r0w.dwState)
+									string remote_ip=Disconnecter.IPIntToString(r0w.dwRemoteAddr);
+									string remote_port=(Disconnecter.ntohs(r0w.dwRemotePort)).ToString();
+
+									//check ip:port exist in deny list
+
+									ok =false;
+									for(int td=0; td < this.lvDenyIP.Items.Count; td++)
 									{
-									
-										ListViewItem lvi = new ListViewItem(local_ip);
-										lvi.SubItems.Add(Disconnecter.ntohs(r0w.dwLocalPort).ToString());
-										lvi.SubItems.Add(remote_ip);
-										lvi.SubItems.Add(Disconnecter.ntohs(r0w.dwRemotePort).ToString());
-										lvi.SubItems.Add(((Disconnecter.State)r0w.dwState).ToString());
-						
-										//check where they exist  legacy or new !
-										bool exists=false;
-							
-										for(int l=0; l<this.listView4.Items.Count; l++)
+										if(this.lvDenyIP.Items[td].Text == remote_ip && 
+											this.lvDenyIP.Items[td].Checked == true)
 										{
-											ListViewItem t = this.listView4.Items[l];
-								
-											if( t.Text == local_ip)
+											string probe = this.lvDenyIP.Items[td].SubItems[1].Text;
+											if(probe == "all" || probe == remote_port)
 											{
-												if(t.SubItems[1].Text == Disconnecter.ntohs(r0w.dwLocalPort).ToString() &&
-													t.SubItems[2].Text == remote_ip &&
-													t.SubItems[3].Text == Disconnecter.ntohs(r0w.dwRemotePort).ToString())
+												int s =Disconnecter.CloseConnection(local_ip+":"+local_port+"-"+remote_ip+":"+remote_port+"-X-X");
+												if(s == 0)
 												{
-													// Unlike the process-aware branch, the stored state
-													// is refreshed before the test, and it compares the
-													// enum names "Listening" and "Established".
-													t.SubItems[4].Text =((Disconnecter.State)r0w.dwState).ToString();
-													if(t.SubItems[4].Text != "Listening" && 
-														t.SubItems[4].Text != "Established")
-													{
-														this.listView4.Items.Remove(t);
-													}
-													exists = true;
-													break;
+													ok = true;
+													this.parentForm.messages4notifier.Add("Refused "+remote_ip+"!");
 												}
 											}
 										}
-										if(!exists)// new item has arrived in the tcp list!
+									}
+
+									if(!ok)
+									{
+										// st is always All here, so every state passes this filter.
+										if(st == Disconnecter.State.All || st == (Disconnecter.State)r0w.dwState)
 										{
-											this.listView4.BeginUpdate();
-											this.listView4.Items.Add(lvi);
-											this.listView4.EndUpdate();
-											this.listView4.Columns[0].Width = -1;
-											this.listView4.Columns[1].Width = -1;
-											this.listView4.Columns[2].Width = -1;
-											this.listView4.Columns[3].Width = -1;
-											this.listView4.Columns[4].Width = -2;
-										}
+									
+											ListViewItem lvi = new ListViewItem(local_ip);
+											lvi.SubItems.Add(Disconnecter.ntohs(r0w.dwLocalPort).ToString());
+											lvi.SubItems.Add(remote_ip);
+											lvi.SubItems.Add(Disconnecter.ntohs(r0w.dwRemotePort).ToString());
+											lvi.SubItems.Add(((Disconnecter.State)r0w.dwState).ToString());
+						
+											//check where they exist  legacy or new !
+											bool exists=false;
 							
+											for(int l=0; l<this.listView4.Items.Count; l++)
+											{
+												ListViewItem t = this.listView4.Items[l];
+								
+												if( t.Text == local_ip)
+												{
+													if(t.SubItems[1].Text == Disconnecter.ntohs(r0w.dwLocalPort).ToString() &&
+														t.SubItems[2].Text == remote_ip &&
+														t.SubItems[3].Text == Disconnecter.ntohs(r0w.dwRemotePort).ToString())
+													{
+														// Unlike the process-aware branch, the stored state
+														// is refreshed before the test, and it compares the
+														// enum names "Listening" and "Established".
+														t.SubItems[4].Text =((Disconnecter.State)r0w.dwState).ToString();
+														if(t.SubItems[4].Text != "Listening" && 
+															t.SubItems[4].Text != "Established")
+														{
+															this.listView4.Items.Remove(t);
+														}
+														exists = true;
+														break;
+													}
+												}
+											}
+											if(!exists)// new item has arrived in the tcp list!
+											{
+												this.listView4.BeginUpdate();
+												this.listView4.Items.Add(lvi);
+												this.listView4.EndUpdate();
+												this.listView4.Columns[0].Width = -1;
+												this.listView4.Columns[1].Width = -1;
+												this.listView4.Columns[2].Width = -1;
+												this.listView4.Columns[3].Width = -1;
+												this.listView4.Columns[4].Width = -2;
+											}
+							
+										}
 									}
 								}
-							}
+							}));
 						}
 						catch(Exception)
 						{
 						}
 
 					}
-					base.ResumeLayout(false);
+					Invoke(new MethodInvoker(delegate {
+						base.ResumeLayout(false);
+					}));
 				}
 				catch(Exception x)
 				{

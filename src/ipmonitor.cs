@@ -922,7 +922,9 @@ namespace mesh
 			}
 			vEMail.MailText=mailtext;
 			if (!vEMail.SendMail())
-				MessageBox.Show("EMail was not sent!\r\nVerify the server settings.", "EMail Alert Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				Invoke(new MethodInvoker(delegate {
+					MessageBox.Show("EMail was not sent!\r\nVerify the server settings.", "EMail Alert Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				}));
 			vEMail=null;
 		}
 
@@ -941,13 +943,18 @@ namespace mesh
 						for (int i=0; i < listView1.Items.Count; i++)
 						{
 							// Lets pending UI messages run between rows during a long pass.
-							Application.DoEvents();
+							Invoke(new MethodInvoker(Application.DoEvents));
 							host = listView1.Items[i].Text;
 
-							setColColorHL(i , 2, Color.Aquamarine);
-							listView1.Items[i].SubItems[2].Text = "???";
-							listView1.Items[i].SubItems[2].Text = pinging(host);
-							setColColorHL(i , 2, Color.White);
+							Invoke(new MethodInvoker(delegate {
+								setColColorHL(i , 2, Color.Aquamarine);
+								listView1.Items[i].SubItems[2].Text = "???";
+							}));
+							string reply = pinging(host);
+							Invoke(new MethodInvoker(delegate {
+								listView1.Items[i].SubItems[2].Text = reply;
+								setColColorHL(i , 2, Color.White);
+							}));
 							
 							bool	pingFailed = true;
 							try
@@ -964,7 +971,9 @@ namespace mesh
 								// State image 2 marks an unreachable host, 1 a reachable host with
 								// a failed service, and 0 a host with all checks passing. The port
 								// checks below may lower 0 to 1.
-								listView1.Items[i].StateImageIndex = 2;
+								Invoke(new MethodInvoker(delegate {
+									listView1.Items[i].StateImageIndex = 2;
+								}));
 								parentForm.messages4notifier.Add(host+" is unreachable!");
 								if (rbAlertMail.Checked)
 									sendMail("MESH Alert!\r\n\r\nComputer "+ host + " is unreachable!\r\n"+ DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString(), host);
@@ -978,71 +987,98 @@ namespace mesh
 							{
 								string alertmessage;
 								alertmessage="MESH Alert!\r\n\r\nComputer " + host;
-								listView1.Items[i].StateImageIndex = 0;
+								Invoke(new MethodInvoker(delegate {
+									listView1.Items[i].StateImageIndex = 0;
+								}));
                                 // check for http port
 								if (listView1.Items[i].SubItems[3].Text!="n/a")
 								{
-									setColColorHL(i , 3, Color.Aquamarine);
-									listView1.Items[i].SubItems[3].Text = "???";
-									listView1.Items[i].SubItems[3].Text = scanPort(host, tbHTTPPort.Text);
-									if (listView1.Items[i].SubItems[3].Text == "Failed")
-									{
-										listView1.Items[i].StateImageIndex = 1;
-										alertmessage=alertmessage+"\r\nHTTP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-									}
-									setColColorHL(i , 3, Color.White);
+									Invoke(new MethodInvoker(delegate {
+										setColColorHL(i , 3, Color.Aquamarine);
+										listView1.Items[i].SubItems[3].Text = "???";
+									}));
+									string result = scanPort(host, tbHTTPPort.Text);
+									Invoke(new MethodInvoker(delegate {
+										listView1.Items[i].SubItems[3].Text = result;
+										if (listView1.Items[i].SubItems[3].Text == "Failed")
+										{
+											listView1.Items[i].StateImageIndex = 1;
+											alertmessage=alertmessage+"\r\nHTTP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+										}
+										setColColorHL(i , 3, Color.White);
+									}));
 								}
 								// check for dns port
 								if (listView1.Items[i].SubItems[4].Text!="n/a")
 								{
-									setColColorHL(i , 4, Color.Aquamarine);
-									listView1.Items[i].SubItems[4].Text = "???";
-									listView1.Items[i].SubItems[4].Text = scanPort(host, tbDNSPort.Text);
-									if (listView1.Items[i].SubItems[4].Text == "Failed")
-									{
-										alertmessage=alertmessage+"\r\nDNS check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-										listView1.Items[i].StateImageIndex = 1;
-									}
-									setColColorHL(i , 4, Color.White);
+									Invoke(new MethodInvoker(delegate {
+										setColColorHL(i , 4, Color.Aquamarine);
+										listView1.Items[i].SubItems[4].Text = "???";
+									}));
+									string result = scanPort(host, tbDNSPort.Text);
+									Invoke(new MethodInvoker(delegate {
+										listView1.Items[i].SubItems[4].Text = result;
+										if (listView1.Items[i].SubItems[4].Text == "Failed")
+										{
+											alertmessage=alertmessage+"\r\nDNS check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+											listView1.Items[i].StateImageIndex = 1;
+										}
+										setColColorHL(i , 4, Color.White);
+									}));
 								}
 								// check for snmp port (161)
 								if (listView1.Items[i].SubItems[5].Text!="n/a")
 								{
-									setColColorHL(i , 5, Color.Aquamarine);
-									listView1.Items[i].SubItems[5].Text = "???";
-									listView1.Items[i].SubItems[5].Text = scanPort(host, tbSNMPPort.Text);
-									if (listView1.Items[i].SubItems[5].Text == "Failed")
-									{
-										alertmessage=alertmessage+"\r\nSNMP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-										listView1.Items[i].StateImageIndex = 1;
-									}
-									setColColorHL(i , 5, Color.White);
+									Invoke(new MethodInvoker(delegate {
+										setColColorHL(i , 5, Color.Aquamarine);
+										listView1.Items[i].SubItems[5].Text = "???";
+									}));
+									string result = scanPort(host, tbSNMPPort.Text);
+									Invoke(new MethodInvoker(delegate {
+										listView1.Items[i].SubItems[5].Text = result;
+										if (listView1.Items[i].SubItems[5].Text == "Failed")
+										{
+											alertmessage=alertmessage+"\r\nSNMP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+											listView1.Items[i].StateImageIndex = 1;
+										}
+										setColColorHL(i , 5, Color.White);
+									}));
 								}
 								// check for smtp port (25)
 								if (listView1.Items[i].SubItems[6].Text!="n/a")
 								{
-									setColColorHL(i , 6, Color.Aquamarine);
-									listView1.Items[i].SubItems[6].Text = "???";
-									listView1.Items[i].SubItems[6].Text = scanPort(host, tbSMTPPort.Text);
-									if (listView1.Items[i].SubItems[6].Text == "Failed")
-									{
-										alertmessage=alertmessage+"\r\nSMTP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-										listView1.Items[i].StateImageIndex = 1;
-									}
-									setColColorHL(i , 6, Color.White);
+									Invoke(new MethodInvoker(delegate {
+										setColColorHL(i , 6, Color.Aquamarine);
+										listView1.Items[i].SubItems[6].Text = "???";
+									}));
+									string result = scanPort(host, tbSMTPPort.Text);
+									Invoke(new MethodInvoker(delegate {
+										listView1.Items[i].SubItems[6].Text = result;
+										if (listView1.Items[i].SubItems[6].Text == "Failed")
+										{
+											alertmessage=alertmessage+"\r\nSMTP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+											listView1.Items[i].StateImageIndex = 1;
+										}
+										setColColorHL(i , 6, Color.White);
+									}));
 								}
 								// check for MS SQL Server port (1433)
 								if (listView1.Items[i].SubItems[7].Text!="n/a")
 								{
-									setColColorHL(i , 7, Color.Aquamarine);
-									listView1.Items[i].SubItems[7].Text = "???";
-									listView1.Items[i].SubItems[7].Text = scanPort(host, tbMSSQLPort.Text);
-									if (listView1.Items[i].SubItems[7].Text == "Failed")
-									{
-										alertmessage=alertmessage+"\r\nMS SQL check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-										listView1.Items[i].StateImageIndex = 1;
-									}
-									setColColorHL(i , 7, Color.White);
+									Invoke(new MethodInvoker(delegate {
+										setColColorHL(i , 7, Color.Aquamarine);
+										listView1.Items[i].SubItems[7].Text = "???";
+									}));
+									string result = scanPort(host, tbMSSQLPort.Text);
+									Invoke(new MethodInvoker(delegate {
+										listView1.Items[i].SubItems[7].Text = result;
+										if (listView1.Items[i].SubItems[7].Text == "Failed")
+										{
+											alertmessage=alertmessage+"\r\nMS SQL check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+											listView1.Items[i].StateImageIndex = 1;
+										}
+										setColColorHL(i , 7, Color.White);
+									}));
 								}
 								// The index is compared with > 0 rather than >= 0 because the
 								// message always starts with the "MESH Alert!" prefix. "FAILED"
@@ -1065,7 +1101,9 @@ namespace mesh
 								alertmessage=null;
 							}
 							// The last-polled time is written for unreachable hosts as well.
-							listView1.Items[i].SubItems[8].Text = DateTime.Now.ToString();
+							Invoke(new MethodInvoker(delegate {
+								listView1.Items[i].SubItems[8].Text = DateTime.Now.ToString();
+							}));
 						}
 					}
 				}

@@ -125,6 +125,32 @@ namespace mesh.tests
 		}
 
 		[Fact]
+		public void GuardianNetFlowAndSensorThreadsWriteTheirBoxesOnTheWindowsThread()
+		{
+			using (Form1 form = Open())
+			{
+				int ui = System.Threading.Thread.CurrentThread.ManagedThreadId;
+				string offThread = "";
+				foreach (string box in new string[] { "tbLog", "tbLog2", "tbHWcpu" })
+					Get<TextBox>(form, box).TextChanged += delegate { if (System.Threading.Thread.CurrentThread.ManagedThreadId != ui) offThread += box + " "; };
+				Get<ComboBox>(form, "comboBox1").Text = "localhost";
+				Get<TextBox>(form, "tbProcess").Text = "nosuchprocess.exe";
+				Click(form, "button6_Click");
+				Get<ComboBox>(form, "comboBox2").Text = "localhost";
+				Get<ComboBox>(form, "comboBox3").Text = "lo";
+				Click(form, "button11_Click");
+				Get<Label>(form, "label3").Text = "127.0.0.1";
+
+				Click(form, "timer1_Tick");
+				Click(form, "timer2_Tick");
+				Click(form, "hwSensorsTimer_Tick");
+				Assert.True(WaitFor(() => Get<TextBox>(form, "tbLog").Text.Contains("ended scanning")
+					&& Get<TextBox>(form, "tbLog2").Text.Contains("Network data collected.") && Get<TextBox>(form, "tbHWcpu").Text != ""));
+				Assert.Equal("", offThread);
+			}
+		}
+
+		[Fact]
 		public void AMachineThatIsNotThereGivesTheRpcMessage()
 		{
 			using (Form1 form = Open())

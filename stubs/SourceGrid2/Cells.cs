@@ -16,7 +16,7 @@ namespace SourceGrid2.Cells
 			this.value = value;
 		}
 
-		// Set from worker threads too: it only asks the grid to repaint.
+		// Set from worker threads too: the grid repaints on its own thread.
 		public object Value
 		{
 			get { return value; }
@@ -24,7 +24,7 @@ namespace SourceGrid2.Cells
 			{
 				this.value = value;
 				if (Grid != null)
-					Grid.Invalidate();
+					Grid.Relayout();
 			}
 		}
 		public string DisplayText { get { return value == null ? "" : value.ToString(); } }

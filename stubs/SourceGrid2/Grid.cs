@@ -157,7 +157,7 @@ namespace SourceGrid2
 		// Worker threads change rows and cells too: the scroll range is set on the control's own thread.
 		internal void Relayout()
 		{
-			if (InvokeRequired)
+			if (InvokeRequired && IsHandleCreated)
 			{
 				BeginInvoke(new MethodInvoker(Relayout));
 				return;
