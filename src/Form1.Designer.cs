@@ -823,9 +823,9 @@ namespace mesh
 	/// </summary>
 	public class WorkerTextBox : System.Windows.Forms.TextBox
 	{
-		bool HandToForm(MethodInvoker update)
+		internal static bool HandToForm(Control control, MethodInvoker update)
 		{
-			Control form = TopLevelControl;
+			Control form = control.TopLevelControl;
 			if (form == null || !form.InvokeRequired || !form.IsHandleCreated) return false;
 			form.BeginInvoke(update);
 			return true;
@@ -833,29 +833,25 @@ namespace mesh
 
 		public new void AppendText(string text)
 		{
-			if (!HandToForm(delegate { base.AppendText(text); })) base.AppendText(text);
+			if (!HandToForm(this, delegate { base.AppendText(text); })) base.AppendText(text);
 		}
 
 		public override string Text
 		{
 			get { return base.Text; }
-			set { if (!HandToForm(delegate { base.Text = value; })) base.Text = value; }
+			set { if (!HandToForm(this, delegate { base.Text = value; })) base.Text = value; }
 		}
 	}
 
 	/// <summary>
-	/// A status bar panel that worker threads write to: its Text is set on the status bar's thread.
+	/// A status bar panel that worker threads write to: its Text is set as WorkerTextBox sets its own.
 	/// </summary>
 	public class WorkerStatusBarPanel : System.Windows.Forms.StatusBarPanel
 	{
 		public new string Text
 		{
 			get { return base.Text; }
-			set
-			{
-				if (Parent != null && Parent.InvokeRequired && Parent.IsHandleCreated) Parent.BeginInvoke(new MethodInvoker(delegate { base.Text = value; }));
-				else base.Text = value;
-			}
+			set { if (Parent == null || !WorkerTextBox.HandToForm(Parent, delegate { base.Text = value; })) base.Text = value; }
 		}
 	}
 }
