@@ -286,6 +286,8 @@ namespace mesh
 					return;
 				}
 
+				// A lookup that fails leaves no MAC of an earlier one to be paired with this machine.
+				tbWUmac.Text = "";
 				ManagementScope m_ConnectScope;
 				if (tbWUcomputer.Text != "")
 					m_ConnectScope	= new ManagementScope(@"\\" + tbWUcomputer.Text + "\\root\\cimv2", 
@@ -404,7 +406,7 @@ namespace mesh
 						strSize			= Convert.ToString(intSize_MB) + "MB";
 					}
 					// compose the value in the right
-					diskString[diskCount]	= oReturn["DeviceID"].ToString() + " - " + oReturn["VolumeName"].ToString() + 
+					diskString[diskCount]	= oReturn["DeviceID"].ToString() + " - " + Convert.ToString(oReturn["VolumeName"]) + 
 						" [" + strSize + "]";
 					diskCount++;
 				}
@@ -668,20 +670,21 @@ namespace mesh
 		}
 		private void get_memLoad()
 		{
+			get_memLoad_running		= true;
 			try
 			{
 				// The tracker maximum comes from the remote memory total first; if that fails the
-				// method returns before the running flag is set, so the next tick tries again.
+				// method returns with the running flag cleared, so the next tick tries again.
 				this.tracker2.Maximum	= Convert.ToInt32(this.get_remote_mem(label3.Text)); 
 			}
 			catch (Exception)
 			{
 				this.tracker2.Value = 0;
 				this.tbHWmem.Text = "Error";
+				get_memLoad_running		= false;
 				return;
 			}
 
-			get_memLoad_running		= true;
 			lock(typeof(System.Threading.Thread))
 			{
 				string remoteComputer	= label3.Text;

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using System.Management;
 using System.Net.NetworkInformation;
 using SourceGrid2;
+using SourceGrid2.Cells;
 using SourceGrid2.Cells.Real;
 using Button = SourceGrid2.Cells.Real.Button;
 using CheckBox = SourceGrid2.Cells.Real.CheckBox;
@@ -16,7 +18,7 @@ namespace mesh
 		/// <summary>
 		/// Notices waiting for the notifier; Zapper and ipmonitor add to it from their threads.
 		/// </summary>
-		public System.Collections.ArrayList messages4notifier = new System.Collections.ArrayList();
+		public System.Collections.ArrayList messages4notifier = System.Collections.ArrayList.Synchronized(new System.Collections.ArrayList());
 		private string docName;
 		private XmlNode node;
 		private const int WM_QUERYENDSESSION = 0x11;
@@ -24,9 +26,9 @@ namespace mesh
 		private bool get_cpuLoad_running = false;
 		private bool get_memLoad_running = false;
 		private bool get_hddLoad_running = false;
-		// last byte counters read for each NetFlow row, by grid2 row number
-		private int[] oldReceived = new int[1000];
-		private int[] oldSent = new int[1000];
+		// last byte counters read for each NetFlow row, by the row's Received and Sent cells
+		private Dictionary<CellBase, long> oldReceived = new Dictionary<CellBase, long>();
+		private Dictionary<CellBase, long> oldSent = new Dictionary<CellBase, long>();
 
 		#region Lists storage
 		// Each list is kept in a text file beside mesh.exe.config, a row a line and the cells
@@ -53,6 +55,23 @@ namespace mesh
 				sw.WriteLine(String.Join("\t", cells));
 			}
 			sw.Close();
+		}
+
+		// The grid's rows as they stand, taken on the window's thread, where rows are added and
+		// removed; row 0, the header, is left null so that the row numbers are the grid's.
+		private CellBase[][] RowsOf(Grid grid)
+		{
+			CellBase[][] rows = null;
+			Invoke(new MethodInvoker(delegate {
+				rows = new CellBase[grid.RowsCount][];
+				for (int r = 1; r < rows.Length; r++)
+				{
+					rows[r] = new CellBase[grid.ColumnsCount];
+					for (int c = 0; c < rows[r].Length; c++)
+						rows[r][c] = grid[r, c];
+				}
+			}));
+			return rows;
 		}
 
 		private void LoadComputersList()

@@ -339,15 +339,17 @@ namespace mesh
 				// another instead of together.
 				lock (typeof(System.Threading.Thread))
 				{
-					// Row 0 is the header, so data rows run from 1 to RowsCount-1. The grid is
-					// read from this worker thread while the UI can still add or remove rows.
-					for (int i=1;i<=Convert.ToInt32(gridList.RowsCount-1);i++)
+					// Row 0 is the header, so data rows run from 1 to RowsCount-1. The rows are
+					// taken on the window's thread first, so rows the user adds or removes
+					// meanwhile don't shift the scan.
+					CellBase[][] rows = RowsOf(gridList);
+					for (int i=1;i<=Convert.ToInt32(rows.Length-1);i++)
 					{
 						// Only rows whose Skip checkbox is unchecked are killed; the check relies
 						// on the checkbox value printing as "False".
-						if (gridList[i,2].Value.ToString() == "False")
+						if (rows[i][2].Value.ToString() == "False")
 						{
-							KillProcess(gridList[i,0].Value.ToString(),gridList[i,1].Value.ToString());
+							KillProcess(rows[i][0].Value.ToString(),rows[i][1].Value.ToString());
 						}
 					}
 				}
@@ -472,7 +474,7 @@ namespace mesh
 				{
 					// Interface names must match exactly, case included, the names listed by
 					// get_net_interfaces; with no match the result stays "?", which makes
-					// Convert.ToInt32 throw in the caller.
+					// Convert.ToInt64 throw in the caller.
 					if (mo["Name"].ToString() == intface)
 					{
 						_data = mo[wich_data].ToString();
@@ -496,46 +498,49 @@ namespace mesh
 			{
 				lock (typeof(System.Threading.Thread))
 				{
-					for (int i=1;i<=Convert.ToInt32(grid2.RowsCount-1);i++)
+					// The rows' cells are taken on the window's thread and the results go to those
+					// cells, wherever rows added or removed meanwhile have moved them.
+					CellBase[][] rows = RowsOf(grid2);
+					for (int i=1;i<=Convert.ToInt32(rows.Length-1);i++)
 					{				
 						try
 						{
 							//bandwidth
-							grid2[i,2].Value=Convert.ToInt32(get_net_interface_data(grid2[i,0].Value.ToString(),grid2[i,1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","CurrentBandwidth"))/1000000+" Mbps";
+							rows[i][2].Value=Convert.ToInt64(get_net_interface_data(rows[i][0].Value.ToString(),rows[i][1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","CurrentBandwidth"))/1000000+" Mbps";
 						
 							//Received
-							if (oldReceived[i]==0)
+							if (!oldReceived.ContainsKey(rows[i][3]))
 							{
-								grid2[i,3].Value="? KB/s";
-								oldReceived[i]=Convert.ToInt32(get_net_interface_data(grid2[i,0].Value.ToString(),grid2[i,1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","BytesReceivedPerSec"));
+								rows[i][3].Value="? KB/s";
+								oldReceived[rows[i][3]]=Convert.ToInt64(get_net_interface_data(rows[i][0].Value.ToString(),rows[i][1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","BytesReceivedPerSec"));
 							}
 							else
 							{
-								int newvalue = Convert.ToInt32(get_net_interface_data(grid2[i,0].Value.ToString(),grid2[i,1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","BytesReceivedPerSec"));
+								long newvalue = Convert.ToInt64(get_net_interface_data(rows[i][0].Value.ToString(),rows[i][1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","BytesReceivedPerSec"));
 								// The counter is a raw running byte total, so the rate is its
 								// change divided by the timer period in seconds. Example:
 								// 5,242,880 bytes more over a 5000 ms interval gives 5120/5 = 1024
 								// KB/s. Both divisions are integer, and an interval under 1000 ms
 								// makes the divisor zero; the per-row catch then logs the error.
-								grid2[i,3].Value=((newvalue-oldReceived[i])/1024)/(timer2.Interval/1000)+" KB/s";
-								oldReceived[i]=newvalue;
+								rows[i][3].Value=((newvalue-oldReceived[rows[i][3]])/1024)/(timer2.Interval/1000)+" KB/s";
+								oldReceived[rows[i][3]]=newvalue;
 							}
 							//Sent
-							if (oldSent[i]==0)
+							if (!oldSent.ContainsKey(rows[i][4]))
 							{
-								grid2[i,4].Value="? KB/s";
-								oldSent[i]=Convert.ToInt32(get_net_interface_data(grid2[i,0].Value.ToString(),grid2[i,1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","BytesSentPerSec"));
+								rows[i][4].Value="? KB/s";
+								oldSent[rows[i][4]]=Convert.ToInt64(get_net_interface_data(rows[i][0].Value.ToString(),rows[i][1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","BytesSentPerSec"));
 							}
 							else
 							{
-								int newvalue = Convert.ToInt32(get_net_interface_data(grid2[i,0].Value.ToString(),grid2[i,1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","BytesSentPerSec"));
-								grid2[i,4].Value=((newvalue-oldSent[i])/1024)/(timer2.Interval/1000)+" KB/s";
-								oldSent[i]=newvalue;
+								long newvalue = Convert.ToInt64(get_net_interface_data(rows[i][0].Value.ToString(),rows[i][1].Value.ToString(),"Win32_PerfRawData_Tcpip_NetworkInterface","BytesSentPerSec"));
+								rows[i][4].Value=((newvalue-oldSent[rows[i][4]])/1024)/(timer2.Interval/1000)+" KB/s";
+								oldSent[rows[i][4]]=newvalue;
 							}	
 						}
 						catch (Exception er2)
 						{
-							tbLog2.AppendText("\r\n"+DateTime.Now.ToLongTimeString()+": "+er2.Message+" ["+grid2[i,0].Value.ToString()+"]");
+							tbLog2.AppendText("\r\n"+DateTime.Now.ToLongTimeString()+": "+er2.Message+" ["+rows[i][0].Value.ToString()+"]");
 						}
 					}
 				}

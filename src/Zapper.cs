@@ -566,6 +566,20 @@ namespace mesh
 			return this.imageList.Images.Count-1;
 		}
 
+		/// <summary>
+		/// Removes the rows whose connection the scan no longer found.
+		/// </summary>
+		private void remove_gone_rows(System.Collections.ArrayList listed)
+		{
+			for(int l=this.listView4.Items.Count-1; l>=0; l--)
+			{
+				if(!listed.Contains(this.listView4.Items[l]))
+				{
+					this.listView4.Items.RemoveAt(l);
+				}
+			}
+		}
+
 		public void get_tcp_table()
 		{
 			this.noThreads = false;
@@ -591,6 +605,12 @@ namespace mesh
 						
 						if(table == null)
 						{
+							Invoke(new MethodInvoker(delegate {
+								this.listView4.EndUpdate();
+								this.listView4.ResumeLayout();
+								base.ResumeLayout(false);
+							}));
+							this.noThreads = true;
 							return;
 						}
 
@@ -600,6 +620,7 @@ namespace mesh
 					
 								this.set_columns_header(header_list);
 
+							System.Collections.ArrayList listed = new System.Collections.ArrayList();
 							int i=0;
 							for(i=0; i < table.dwNumEntries; i++)
 							{
@@ -679,8 +700,7 @@ namespace mesh
 											ListViewItem t = this.listView4.Items[l];
 										
 											// A row's identity is the process name, PID and both
-											// endpoints; state is not part of it, so a state change
-											// updates no row here.
+											// endpoints; its state is refreshed before the test.
 											if( t.Text == table.table[i].pProcess.ProcessName &&
 												t.SubItems[1].Text == table.table[i].dwProcessId.ToString() &&
 												t.SubItems[2].Text == table.table[i].get_localip() &&
@@ -690,9 +710,9 @@ namespace mesh
 											
 												)
 											{
-												// The check uses the state text saved when the row was
-												// first added, not the state just read, and the row
-												// counts as existing even when it is removed.
+												// The row counts as existing even when it is removed.
+												t.SubItems[6].Text = table.table[i].get_state();
+												listed.Add(t);
 												if(t.SubItems[6].Text != "LISTENING" && 
 										            t.SubItems[6].Text != "ESTABLISHED")
 												{
@@ -705,12 +725,14 @@ namespace mesh
 										if(!exists)
 										{
 											this.listView4.Items.Add(lvi);
+											listed.Add(lvi);
 										}
 
 									
 									}
 								}
 							}
+							this.remove_gone_rows(listed);
 							if(error_in_path)
 							{
 								this.parentForm.sbpLabel.Text = "Warning all processes paths couldn't be retrieved. This can be due to a privilege lacks.";
@@ -741,6 +763,7 @@ namespace mesh
 							
 							Invoke(new MethodInvoker(delegate {
 								System.Collections.ArrayList als=new System.Collections.ArrayList();
+								System.Collections.ArrayList listed = new System.Collections.ArrayList();
 
 	
 			
@@ -757,7 +780,7 @@ namespace mesh
 								
 									if(local_ip == "0.0.0.0")
 									{
-										break;
+										continue;
 									}
 									string local_port=(Disconnecter.ntohs(r0w.dwLocalPort)).ToString();
 
@@ -810,10 +833,11 @@ namespace mesh
 														t.SubItems[2].Text == remote_ip &&
 														t.SubItems[3].Text == Disconnecter.ntohs(r0w.dwRemotePort).ToString())
 													{
-														// Unlike the process-aware branch, the stored state
-														// is refreshed before the test, and it compares the
+														// As in the process-aware branch, the stored state
+														// is refreshed before the test; here it compares the
 														// enum names "Listening" and "Established".
 														t.SubItems[4].Text =((Disconnecter.State)r0w.dwState).ToString();
+														listed.Add(t);
 														if(t.SubItems[4].Text != "Listening" && 
 															t.SubItems[4].Text != "Established")
 														{
@@ -828,6 +852,7 @@ namespace mesh
 											{
 												this.listView4.BeginUpdate();
 												this.listView4.Items.Add(lvi);
+												listed.Add(lvi);
 												this.listView4.EndUpdate();
 												this.listView4.Columns[0].Width = -1;
 												this.listView4.Columns[1].Width = -1;
@@ -839,10 +864,12 @@ namespace mesh
 										}
 									}
 								}
+								this.remove_gone_rows(listed);
 							}));
 						}
-						catch(Exception)
+						catch(Exception x)
 						{
+							this.parentForm.sbpLabel.Text = "Error : "+x.Message;
 						}
 
 					}
@@ -866,12 +893,14 @@ namespace mesh
 				/// getting xp to win9x format
 				string str;
 				ListViewItem lvi = this.listView4.SelectedItems[0];
-				// In the process-aware layout, sub-items 2 to 5 are the local address, local port,
-				// remote address and remote port, giving the same string format the scan builds.
-				str = lvi.SubItems[2].Text;
-				str = str+":"+lvi.SubItems[3].Text;
-				str = str+"-"+lvi.SubItems[4].Text;
-				str = str+":"+lvi.SubItems[5].Text;
+				// The local address, local port, remote address and remote port are sub-items 2 to
+				// 5 in the process-aware layout and 0 to 3 in the older one, giving the same
+				// string format the scan builds.
+				int a = MyFunctions.is_xp_os() ? 2 : 0;
+				str = lvi.SubItems[a].Text;
+				str = str+":"+lvi.SubItems[a+1].Text;
+				str = str+"-"+lvi.SubItems[a+2].Text;
+				str = str+":"+lvi.SubItems[a+3].Text;
 				str += "-X-X";
 				 int ret=Disconnecter.CloseConnection(str);
 
@@ -885,17 +914,17 @@ namespace mesh
 					{
 						MessageBox.Show ("Close Connection Unsuccessful!","MESH");
 					}
-					if(ret==65)
+					else if(ret==65)
 					{
 						MessageBox.Show ("User has no sufficient privilege to execute this API " +
 							"successfully","MESH");
 					}
-					if(ret==87)
+					else if(ret==87)
 					{
 						MessageBox.Show("Specified port is not in state to be " +
 							"closed down","MESH");
 					}
-					if(ret!=0) 
+					else
 					{
 						MessageBox.Show("Unknown error ("+ret+")","MESH");
 					}
@@ -909,10 +938,12 @@ namespace mesh
 			if(this.listView4.SelectedItems.Count >0)
 			{
 				ListViewItem lvi = this.listView4.SelectedItems[0];
-				// Takes the remote address and port from the process-aware layout; the new entry
-				// is left unchecked, so the scan ignores it until it is ticked.
-				ListViewItem newlvi = new ListViewItem(lvi.SubItems[4].Text);
-				newlvi.SubItems.Add(lvi.SubItems[5].Text);
+				// Takes the remote address and port, sub-items 4 and 5 in the process-aware layout
+				// and 2 and 3 in the older one; the new entry is left unchecked, so the scan
+				// ignores it until it is ticked.
+				int a = MyFunctions.is_xp_os() ? 4 : 2;
+				ListViewItem newlvi = new ListViewItem(lvi.SubItems[a].Text);
+				newlvi.SubItems.Add(lvi.SubItems[a+1].Text);
 				this.lvDenyIP.Items.Add(newlvi);
 
 				this.lvDenyIP.Columns[0].Width = -1;

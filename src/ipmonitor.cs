@@ -892,10 +892,10 @@ namespace mesh
 		/// Per-cell colours only show because UseItemStyleForSubItems is set to false on every row,
 		/// both when a row is added and when it is loaded.
 		/// </summary>
-		private void setColColorHL(int rowNum, int colNum, Color colr)
+		private void setColColorHL(ListViewItem row, int colNum, Color colr)
 		{
-			listView1.Items[rowNum].SubItems[colNum].BackColor = colr;
-			listView1.Items[rowNum].SubItems[colNum].ForeColor = Color.Black;
+			row.SubItems[colNum].BackColor = colr;
+			row.SubItems[colNum].ForeColor = Color.Black;
 			listView1.Update();
 		}
 		
@@ -937,173 +937,190 @@ namespace mesh
 			{
 				try
 				{
-					if (listView1.Items.Count > 0)
+					// The rows are taken on the window's thread, and each row's results go to that
+					// row, so rows the user removes meanwhile neither shift the pass nor take
+					// another row's results.
+					ListViewItem[] items = null;
+					Invoke(new MethodInvoker(delegate {
+						items = new ListViewItem[listView1.Items.Count];
+						listView1.Items.CopyTo(items, 0);
+					}));
+					if (items.Length > 0)
 					{
 						string host;
-						for (int i=0; i < listView1.Items.Count; i++)
+						for (int i=0; i < items.Length; i++)
 						{
-							// Lets pending UI messages run between rows during a long pass.
-							Invoke(new MethodInvoker(Application.DoEvents));
-							host = listView1.Items[i].Text;
-
-							Invoke(new MethodInvoker(delegate {
-								setColColorHL(i , 2, Color.Aquamarine);
-								listView1.Items[i].SubItems[2].Text = "???";
-							}));
-							string reply = pinging(host);
-							Invoke(new MethodInvoker(delegate {
-								listView1.Items[i].SubItems[2].Text = reply;
-								setColColorHL(i , 2, Color.White);
-							}));
-							
-							bool	pingFailed = true;
 							try
 							{
-								// Only the parse matters here. Any non-integer text, including an
-								// empty string, leaves pingFailed true.
-								Convert.ToInt32(listView1.Items[i].SubItems[2].Text);
-								pingFailed = false;
-							}
-							catch (Exception){}
-							// first check the ping
-							if (pingFailed)
-							{
-								// State image 2 marks an unreachable host, 1 a reachable host with
-								// a failed service, and 0 a host with all checks passing. The port
-								// checks below may lower 0 to 1.
+								// Lets pending UI messages run between rows during a long pass.
+								Invoke(new MethodInvoker(Application.DoEvents));
+								host = items[i].Text;
+
 								Invoke(new MethodInvoker(delegate {
-									listView1.Items[i].StateImageIndex = 2;
+									setColColorHL(items[i], 2, Color.Aquamarine);
+									items[i].SubItems[2].Text = "???";
 								}));
-								parentForm.messages4notifier.Add(host+" is unreachable!");
-								if (rbAlertMail.Checked)
-									sendMail("MESH Alert!\r\n\r\nComputer "+ host + " is unreachable!\r\n"+ DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString(), host);
-								if (rbAlertSound.Checked)
-								{
-									if (System.IO.File.Exists(tbAlertSoundFile.Text))
-										System.Diagnostics.Process.Start(tbAlertSoundFile.Text);
-								}
-							}
-							else
-							{
-								string alertmessage;
-								alertmessage="MESH Alert!\r\n\r\nComputer " + host;
+								string reply = pinging(host);
 								Invoke(new MethodInvoker(delegate {
-									listView1.Items[i].StateImageIndex = 0;
+									items[i].SubItems[2].Text = reply;
+									setColColorHL(items[i], 2, Color.White);
 								}));
-                                // check for http port
-								if (listView1.Items[i].SubItems[3].Text!="n/a")
+							
+								bool	pingFailed = true;
+								try
 								{
-									Invoke(new MethodInvoker(delegate {
-										setColColorHL(i , 3, Color.Aquamarine);
-										listView1.Items[i].SubItems[3].Text = "???";
-									}));
-									string result = scanPort(host, tbHTTPPort.Text);
-									Invoke(new MethodInvoker(delegate {
-										listView1.Items[i].SubItems[3].Text = result;
-										if (listView1.Items[i].SubItems[3].Text == "Failed")
-										{
-											listView1.Items[i].StateImageIndex = 1;
-											alertmessage=alertmessage+"\r\nHTTP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-										}
-										setColColorHL(i , 3, Color.White);
-									}));
+									// Only the parse matters here. Any non-integer text, including an
+									// empty string, leaves pingFailed true.
+									Convert.ToInt32(items[i].SubItems[2].Text);
+									pingFailed = false;
 								}
-								// check for dns port
-								if (listView1.Items[i].SubItems[4].Text!="n/a")
+								catch (Exception){}
+								// first check the ping
+								if (pingFailed)
 								{
+									// State image 2 marks an unreachable host, 1 a reachable host with
+									// a failed service, and 0 a host with all checks passing. The port
+									// checks below may lower 0 to 1.
 									Invoke(new MethodInvoker(delegate {
-										setColColorHL(i , 4, Color.Aquamarine);
-										listView1.Items[i].SubItems[4].Text = "???";
+										items[i].StateImageIndex = 2;
 									}));
-									string result = scanPort(host, tbDNSPort.Text);
-									Invoke(new MethodInvoker(delegate {
-										listView1.Items[i].SubItems[4].Text = result;
-										if (listView1.Items[i].SubItems[4].Text == "Failed")
-										{
-											alertmessage=alertmessage+"\r\nDNS check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-											listView1.Items[i].StateImageIndex = 1;
-										}
-										setColColorHL(i , 4, Color.White);
-									}));
-								}
-								// check for snmp port (161)
-								if (listView1.Items[i].SubItems[5].Text!="n/a")
-								{
-									Invoke(new MethodInvoker(delegate {
-										setColColorHL(i , 5, Color.Aquamarine);
-										listView1.Items[i].SubItems[5].Text = "???";
-									}));
-									string result = scanPort(host, tbSNMPPort.Text);
-									Invoke(new MethodInvoker(delegate {
-										listView1.Items[i].SubItems[5].Text = result;
-										if (listView1.Items[i].SubItems[5].Text == "Failed")
-										{
-											alertmessage=alertmessage+"\r\nSNMP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-											listView1.Items[i].StateImageIndex = 1;
-										}
-										setColColorHL(i , 5, Color.White);
-									}));
-								}
-								// check for smtp port (25)
-								if (listView1.Items[i].SubItems[6].Text!="n/a")
-								{
-									Invoke(new MethodInvoker(delegate {
-										setColColorHL(i , 6, Color.Aquamarine);
-										listView1.Items[i].SubItems[6].Text = "???";
-									}));
-									string result = scanPort(host, tbSMTPPort.Text);
-									Invoke(new MethodInvoker(delegate {
-										listView1.Items[i].SubItems[6].Text = result;
-										if (listView1.Items[i].SubItems[6].Text == "Failed")
-										{
-											alertmessage=alertmessage+"\r\nSMTP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-											listView1.Items[i].StateImageIndex = 1;
-										}
-										setColColorHL(i , 6, Color.White);
-									}));
-								}
-								// check for MS SQL Server port (1433)
-								if (listView1.Items[i].SubItems[7].Text!="n/a")
-								{
-									Invoke(new MethodInvoker(delegate {
-										setColColorHL(i , 7, Color.Aquamarine);
-										listView1.Items[i].SubItems[7].Text = "???";
-									}));
-									string result = scanPort(host, tbMSSQLPort.Text);
-									Invoke(new MethodInvoker(delegate {
-										listView1.Items[i].SubItems[7].Text = result;
-										if (listView1.Items[i].SubItems[7].Text == "Failed")
-										{
-											alertmessage=alertmessage+"\r\nMS SQL check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
-											listView1.Items[i].StateImageIndex = 1;
-										}
-										setColColorHL(i , 7, Color.White);
-									}));
-								}
-								// The index is compared with > 0 rather than >= 0 because the
-								// message always starts with the "MESH Alert!" prefix. "FAILED"
-								// can therefore only appear later in the text, after at least one
-								// service check has appended it.
-								if (alertmessage.IndexOf("FAILED")>0)
-								{
-									parentForm.messages4notifier.Add(host+" check FAILED!");
-									// Mail takes precedence through the else. The radio buttons
-									// are exclusive, so at most one alert kind fires.
+									parentForm.messages4notifier.Add(host+" is unreachable!");
 									if (rbAlertMail.Checked)
-										sendMail(alertmessage, host);
-									else
+										sendMail("MESH Alert!\r\n\r\nComputer "+ host + " is unreachable!\r\n"+ DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString(), host);
 									if (rbAlertSound.Checked)
 									{
 										if (System.IO.File.Exists(tbAlertSoundFile.Text))
 											System.Diagnostics.Process.Start(tbAlertSoundFile.Text);
 									}
 								}
-								alertmessage=null;
+								else
+								{
+									string alertmessage;
+									alertmessage="MESH Alert!\r\n\r\nComputer " + host;
+									Invoke(new MethodInvoker(delegate {
+										items[i].StateImageIndex = 0;
+									}));
+	                                // check for http port
+									if (items[i].SubItems[3].Text!="n/a")
+									{
+										Invoke(new MethodInvoker(delegate {
+											setColColorHL(items[i], 3, Color.Aquamarine);
+											items[i].SubItems[3].Text = "???";
+										}));
+										string result = scanPort(host, tbHTTPPort.Text);
+										Invoke(new MethodInvoker(delegate {
+											items[i].SubItems[3].Text = result;
+											if (items[i].SubItems[3].Text == "Failed")
+											{
+												items[i].StateImageIndex = 1;
+												alertmessage=alertmessage+"\r\nHTTP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+											}
+											setColColorHL(items[i], 3, Color.White);
+										}));
+									}
+									// check for dns port
+									if (items[i].SubItems[4].Text!="n/a")
+									{
+										Invoke(new MethodInvoker(delegate {
+											setColColorHL(items[i], 4, Color.Aquamarine);
+											items[i].SubItems[4].Text = "???";
+										}));
+										string result = scanPort(host, tbDNSPort.Text);
+										Invoke(new MethodInvoker(delegate {
+											items[i].SubItems[4].Text = result;
+											if (items[i].SubItems[4].Text == "Failed")
+											{
+												alertmessage=alertmessage+"\r\nDNS check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+												items[i].StateImageIndex = 1;
+											}
+											setColColorHL(items[i], 4, Color.White);
+										}));
+									}
+									// check for snmp port (161)
+									if (items[i].SubItems[5].Text!="n/a")
+									{
+										Invoke(new MethodInvoker(delegate {
+											setColColorHL(items[i], 5, Color.Aquamarine);
+											items[i].SubItems[5].Text = "???";
+										}));
+										string result = scanPort(host, tbSNMPPort.Text);
+										Invoke(new MethodInvoker(delegate {
+											items[i].SubItems[5].Text = result;
+											if (items[i].SubItems[5].Text == "Failed")
+											{
+												alertmessage=alertmessage+"\r\nSNMP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+												items[i].StateImageIndex = 1;
+											}
+											setColColorHL(items[i], 5, Color.White);
+										}));
+									}
+									// check for smtp port (25)
+									if (items[i].SubItems[6].Text!="n/a")
+									{
+										Invoke(new MethodInvoker(delegate {
+											setColColorHL(items[i], 6, Color.Aquamarine);
+											items[i].SubItems[6].Text = "???";
+										}));
+										string result = scanPort(host, tbSMTPPort.Text);
+										Invoke(new MethodInvoker(delegate {
+											items[i].SubItems[6].Text = result;
+											if (items[i].SubItems[6].Text == "Failed")
+											{
+												alertmessage=alertmessage+"\r\nSMTP check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+												items[i].StateImageIndex = 1;
+											}
+											setColColorHL(items[i], 6, Color.White);
+										}));
+									}
+									// check for MS SQL Server port (1433)
+									if (items[i].SubItems[7].Text!="n/a")
+									{
+										Invoke(new MethodInvoker(delegate {
+											setColColorHL(items[i], 7, Color.Aquamarine);
+											items[i].SubItems[7].Text = "???";
+										}));
+										string result = scanPort(host, tbMSSQLPort.Text);
+										Invoke(new MethodInvoker(delegate {
+											items[i].SubItems[7].Text = result;
+											if (items[i].SubItems[7].Text == "Failed")
+											{
+												alertmessage=alertmessage+"\r\nMS SQL check FAILED [" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString() + "]";
+												items[i].StateImageIndex = 1;
+											}
+											setColColorHL(items[i], 7, Color.White);
+										}));
+									}
+									// The index is compared with > 0 rather than >= 0 because the
+									// message always starts with the "MESH Alert!" prefix. "FAILED"
+									// can therefore only appear later in the text, after at least one
+									// service check has appended it.
+									if (alertmessage.IndexOf("FAILED")>0)
+									{
+										parentForm.messages4notifier.Add(host+" check FAILED!");
+										// Mail takes precedence through the else. The radio buttons
+										// are exclusive, so at most one alert kind fires.
+										if (rbAlertMail.Checked)
+											sendMail(alertmessage, host);
+										else
+										if (rbAlertSound.Checked)
+										{
+											if (System.IO.File.Exists(tbAlertSoundFile.Text))
+												System.Diagnostics.Process.Start(tbAlertSoundFile.Text);
+										}
+									}
+									alertmessage=null;
+								}
+								// The last-polled time is written for unreachable hosts as well.
+								Invoke(new MethodInvoker(delegate {
+									items[i].SubItems[8].Text = DateTime.Now.ToString();
+								}));
 							}
-							// The last-polled time is written for unreachable hosts as well.
-							Invoke(new MethodInvoker(delegate {
-								listView1.Items[i].SubItems[8].Text = DateTime.Now.ToString();
-							}));
+							catch (Exception ex)
+							{
+								// An error on one host, such as a mail alert that fails, is shown
+								// and the pass goes on.
+								parentForm.sbpLabel.Text = "Error : " + items[i].Text + ": " + ex.Message;
+							}
 						}
 					}
 				}
@@ -1212,12 +1229,13 @@ namespace mesh
 		private void LoadListDataFromFile()
 		{
 			string	fileName = Application.StartupPath + "\\monitor.dat";
+			System.IO.Stream stream = null;
 			try
 			{
 				// The list is cleared first. A read error part way through leaves the rows read so
-				// far, because the exception is swallowed.
+				// far, because the exception is swallowed; the file is closed all the same.
 				listView1.Items.Clear();
-				System.IO.Stream stream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.None);
+				stream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.None);
 				System.IO.BinaryReader br = new System.IO.BinaryReader(stream);
 
 				// Load all the ListViewItems
@@ -1243,7 +1261,11 @@ namespace mesh
 				listView1.Columns[1].Width=-1;
 				listView1.Columns[listView1.Columns.Count-1].Width = -2;
 			}
-			catch (Exception){}
+			catch (Exception)
+			{
+				if (stream != null)
+					stream.Close();
+			}
 		}
 
 		private void ipmonitor_Load(object sender, System.EventArgs e)

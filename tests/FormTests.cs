@@ -171,6 +171,9 @@ namespace mesh.tests
 				Assert.Contains("lo", interfaces.Items.Cast<object>().Select(i => i.ToString()));
 				interfaces.Text = "lo";
 				Click(form, "button11_Click");
+				// lo's 32-bit counters are brought into their upper half, past the range of an int.
+				long wrap = 1L << 32;
+				SendOverLoopback((3 * (1L << 30) - LoopbackReceived() % wrap + wrap) % wrap);
 				Get<NumericUpDown>(form, "nudNetFlow").Value = 1;
 				Click(form, "button9_Click");
 				TextBox log = Get<TextBox>(form, "tbLog2");
@@ -186,14 +189,20 @@ namespace mesh.tests
 			}
 		}
 
-		static void SendOverLoopback(int bytes)
+		static long LoopbackReceived()
+		{
+			string line = File.ReadAllLines("/proc/net/dev").First(l => l.Trim().StartsWith("lo:"));
+			return long.Parse(line.Split(':')[1].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[0]);
+		}
+
+		static void SendOverLoopback(long bytes)
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
 			TcpClient client = new TcpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
 			Socket server = listener.AcceptSocket();
 			byte[] buffer = new byte[65536];
-			for (int sent = 0; sent < bytes; sent += buffer.Length)
+			for (long sent = 0; sent < bytes; sent += buffer.Length)
 			{
 				client.GetStream().Write(buffer, 0, buffer.Length);
 				server.Receive(buffer);
@@ -222,6 +231,12 @@ namespace mesh.tests
 				byte[] packet = listener.Receive(ref from);
 				Assert.Equal(102, packet.Length);
 				Assert.Equal(mac.Replace(":", ""), BitConverter.ToString(packet, 96, 6).Replace("-", ""));
+
+				// A machine whose lookup fails gets no row with the MAC of the one before.
+				Get<TextBox>(form, "tbWUcomputer").Text = "nosuchhost";
+				Get<TextBox>(form, "tbWUip").Text = "";
+				Click(form, "button13_Click_1");
+				Assert.Equal(2, grid.RowsCount);
 			}
 		}
 

@@ -89,6 +89,63 @@ namespace mesh.tests
 			smtp.Stop();
 		}
 
+		// Watches localhost with only an HTTP check, on a port where nothing listens, so that
+		// its check fails and alerts by mail; then 127.0.0.1 with no service checks.
+		static ListView WatchAFailingHostThenAnother(ipmonitor monitor, string mailPort)
+		{
+			TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+			closed.Start();
+			closed.Stop();
+			foreach (string box in new string[] { "cbDns", "cbSnmp", "cbSmtp", "cbMSSQL" })
+				Get<CheckBox>(monitor, box).Checked = false;
+			Get<TextBox>(monitor, "tbHTTPPort").Text = ((IPEndPoint)closed.LocalEndpoint).Port.ToString();
+			Get<TextBox>(monitor, "tbHost").Text = "localhost";
+			Click(monitor, "button1_Click");
+			Get<CheckBox>(monitor, "cbHttp").Checked = false;
+			Get<TextBox>(monitor, "tbHost").Text = "127.0.0.1";
+			Click(monitor, "button1_Click");
+			Get<RadioButton>(monitor, "rbAlertMail").Checked = true;
+			Get<TextBox>(monitor, "tbMailServer").Text = "127.0.0.1";
+			Get<TextBox>(monitor, "tbMailServerPort").Text = mailPort;
+			return Get<ListView>(monitor, "listView1");
+		}
+
+		[Fact]
+		public void AnAlertThatFailsIsShownAndThePassGoesOnToTheNextHost()
+		{
+			using (Form1 form = Open())
+			{
+				ipmonitor monitor = Monitor(form);
+				ListView list = WatchAFailingHostThenAnother(monitor, "");
+				Call(monitor, "checkList");
+				Assert.StartsWith("Error : localhost: ", form.sbpLabel.Text);
+				Assert.Matches("^[0-9]+$", list.Items[1].SubItems[2].Text);
+			}
+		}
+
+		[Fact]
+		public void ARowRemovedDuringAPassLeavesTheOthersToBeChecked()
+		{
+			TcpListener smtp = new TcpListener(IPAddress.Loopback, 0);
+			smtp.Start();
+			using (Form1 form = Open())
+			{
+				ipmonitor monitor = Monitor(form);
+				ListView list = WatchAFailingHostThenAnother(monitor, ((IPEndPoint)smtp.LocalEndpoint).Port.ToString());
+				Get<Label>(monitor, "lbNextCheck").Text = "0";
+				Click(monitor, "timer1_Tick");
+				// The pass is mailing localhost's alert when the user removes its row.
+				Assert.True(WaitFor(() => smtp.Pending()));
+				list.Items[0].Selected = true;
+				Click(monitor, "menuItem1_Click");
+				ReceiveMail(smtp);
+				Assert.True(WaitFor(() => !Get<bool>(monitor, "checkInProgress")));
+				Assert.Equal("127.0.0.1", list.Items[0].SubItems[1].Text);
+				Assert.Matches("^[0-9]+$", list.Items[0].SubItems[2].Text);
+			}
+			smtp.Stop();
+		}
+
 		[Fact]
 		public void TheListAndTheAlertSettingsAreThereAgainAfterARestart()
 		{

@@ -60,6 +60,17 @@ namespace mesh.tests
 		}
 
 		[Fact]
+		public void ARowGoesOnceItsConnectionHasClosed()
+		{
+			TcpClient client = new TcpClient("127.0.0.1", int.Parse(port));
+			Socket server = listener.AcceptSocket();
+			Assert.NotNull(Row(Self));
+			client.Close();
+			server.Close();
+			Assert.Null(Row(Self));
+		}
+
+		[Fact]
 		public void DenyListClosesTheNextMatchingConnection()
 		{
 			TcpClient first = new TcpClient("127.0.0.1", int.Parse(port));
