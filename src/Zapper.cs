@@ -759,10 +759,9 @@ namespace mesh
 						try
 						{
 							Disconnecter.State st = Disconnecter.State.All;
-							Disconnecter.MIB_TCPROW[] w0w=Disconnecter.getTcpTable();
+							Disconnecter.MIB_TCPROW[] rows=Disconnecter.getTcpTable();
 							
 							Invoke(new MethodInvoker(delegate {
-								System.Collections.ArrayList als=new System.Collections.ArrayList();
 								System.Collections.ArrayList listed = new System.Collections.ArrayList();
 
 	
@@ -772,20 +771,20 @@ namespace mesh
 															   "State"};
 								this.set_columns_header(header_list);						
 
-								for(int i=0; i< w0w.Length; i++)
+								for(int i=0; i< rows.Length; i++)
 								{
 
-									Disconnecter.MIB_TCPROW r0w = (Disconnecter.MIB_TCPROW)w0w[i];
-									string local_ip=Disconnecter.IPIntToString(r0w.dwLocalAddr);
+									Disconnecter.MIB_TCPROW row = rows[i];
+									string local_ip=Disconnecter.IPIntToString(row.dwLocalAddr);
 								
 									if(local_ip == "0.0.0.0")
 									{
 										continue;
 									}
-									string local_port=(Disconnecter.ntohs(r0w.dwLocalPort)).ToString();
+									string local_port=(Disconnecter.ntohs(row.dwLocalPort)).ToString();
 
-									string remote_ip=Disconnecter.IPIntToString(r0w.dwRemoteAddr);
-									string remote_port=(Disconnecter.ntohs(r0w.dwRemotePort)).ToString();
+									string remote_ip=Disconnecter.IPIntToString(row.dwRemoteAddr);
+									string remote_port=(Disconnecter.ntohs(row.dwRemotePort)).ToString();
 
 									//check ip:port exist in deny list
 
@@ -811,14 +810,14 @@ namespace mesh
 									if(!ok)
 									{
 										// st is always All here, so every state passes this filter.
-										if(st == Disconnecter.State.All || st == (Disconnecter.State)r0w.dwState)
+										if(st == Disconnecter.State.All || st == (Disconnecter.State)row.dwState)
 										{
 									
 											ListViewItem lvi = new ListViewItem(local_ip);
-											lvi.SubItems.Add(Disconnecter.ntohs(r0w.dwLocalPort).ToString());
+											lvi.SubItems.Add(Disconnecter.ntohs(row.dwLocalPort).ToString());
 											lvi.SubItems.Add(remote_ip);
-											lvi.SubItems.Add(Disconnecter.ntohs(r0w.dwRemotePort).ToString());
-											lvi.SubItems.Add(((Disconnecter.State)r0w.dwState).ToString());
+											lvi.SubItems.Add(Disconnecter.ntohs(row.dwRemotePort).ToString());
+											lvi.SubItems.Add(((Disconnecter.State)row.dwState).ToString());
 						
 											//check where they exist  legacy or new !
 											bool exists=false;
@@ -829,14 +828,14 @@ namespace mesh
 								
 												if( t.Text == local_ip)
 												{
-													if(t.SubItems[1].Text == Disconnecter.ntohs(r0w.dwLocalPort).ToString() &&
+													if(t.SubItems[1].Text == Disconnecter.ntohs(row.dwLocalPort).ToString() &&
 														t.SubItems[2].Text == remote_ip &&
-														t.SubItems[3].Text == Disconnecter.ntohs(r0w.dwRemotePort).ToString())
+														t.SubItems[3].Text == Disconnecter.ntohs(row.dwRemotePort).ToString())
 													{
 														// As in the process-aware branch, the stored state
 														// is refreshed before the test; here it compares the
 														// enum names "Listening" and "Established".
-														t.SubItems[4].Text =((Disconnecter.State)r0w.dwState).ToString();
+														t.SubItems[4].Text =((Disconnecter.State)row.dwState).ToString();
 														listed.Add(t);
 														if(t.SubItems[4].Text != "Listening" && 
 															t.SubItems[4].Text != "Established")
