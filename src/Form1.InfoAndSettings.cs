@@ -397,7 +397,7 @@ namespace mesh
 					if (intSize_MB > 1024) 
 					{
 						// giga
-						intSize_MB		= (UInt64)intSize_MB / (1024);
+						intSize_MB		= intSize_MB / 1024;
 						strSize			= Convert.ToString(intSize_MB) + "GB";
 					}
 					else
@@ -650,8 +650,8 @@ namespace mesh
 					}
 					
 					// convert to MB
-					freeSpace		= Convert.ToInt32(freeSpace / (1024*1024));
-					totalSpace		= Convert.ToInt32(totalSpace / (1024*1024));
+					freeSpace		= freeSpace / (1024*1024);
+					totalSpace		= totalSpace / (1024*1024);
 
 					// The maximum is set before the value so the free space never lies above the
 					// old maximum when it is assigned.
@@ -786,7 +786,7 @@ namespace mesh
 			
 			// The three numbers are show time, visible time and hide time for the notifier, in
 			// milliseconds.
-			this.taskbarNotifier2.Show("M E S H", baloonText, int.Parse("200"), int.Parse("3000"), int.Parse("200"));
+			this.taskbarNotifier2.Show("M E S H", baloonText, 200, 3000, 200);
 		}
 		private void processMessages()
 		{

@@ -343,7 +343,7 @@ namespace mesh
 					// taken on the window's thread first, so rows the user adds or removes
 					// meanwhile don't shift the scan.
 					CellBase[][] rows = RowsOf(gridList);
-					for (int i=1;i<=Convert.ToInt32(rows.Length-1);i++)
+					for (int i=1;i<=rows.Length-1;i++)
 					{
 						// Only rows whose Skip checkbox is unchecked are killed; the check relies
 						// on the checkbox value printing as "False".
@@ -501,7 +501,7 @@ namespace mesh
 					// The rows' cells are taken on the window's thread and the results go to those
 					// cells, wherever rows added or removed meanwhile have moved them.
 					CellBase[][] rows = RowsOf(grid2);
-					for (int i=1;i<=Convert.ToInt32(rows.Length-1);i++)
+					for (int i=1;i<=rows.Length-1;i++)
 					{				
 						try
 						{

@@ -909,8 +909,7 @@ namespace mesh
 			vEMail.Subject="MESH Alert";
 			if (cbAttachTrace.Checked)
 			{
-				ArrayList result=new ArrayList();
-				result=Trace.HostTrace(hostname);
+				ArrayList result=Trace.HostTrace(hostname);
 				if (result.Count>0)
 				{
 					mailtext=mailtext+"\r\n\r\n------- Trace info for "+hostname+" -------";
@@ -925,7 +924,6 @@ namespace mesh
 				Invoke(new MethodInvoker(delegate {
 					MessageBox.Show("EMail was not sent!\r\nVerify the server settings.", "EMail Alert Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				}));
-			vEMail=null;
 		}
 
 		private void checkList()
@@ -1108,7 +1106,6 @@ namespace mesh
 												System.Diagnostics.Process.Start(tbAlertSoundFile.Text);
 										}
 									}
-									alertmessage=null;
 								}
 								// The last-polled time is written for unreachable hosts as well.
 								Invoke(new MethodInvoker(delegate {
