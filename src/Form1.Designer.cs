@@ -710,7 +710,7 @@ namespace mesh
 			this.cbRefresh.Location = new System.Drawing.Point(16, 48);
 			this.cbRefresh.Size = new System.Drawing.Size(300, 20);
 			this.cbRefresh.Text = "Refresh the info tabs automatically";
-			this.cbRefresh.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+			this.cbRefresh.CheckedChanged += new System.EventHandler(this.cbRefresh_CheckedChanged);
 			// 
 			// tabPage7: About
 			// 

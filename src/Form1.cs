@@ -615,7 +615,7 @@ namespace mesh
 			grid3.Rows.Remove(e.Position.Row);
 		}
 
-		private void checkBox1_CheckedChanged(object sender, System.EventArgs e)
+		private void cbRefresh_CheckedChanged(object sender, System.EventArgs e)
 		{
 			// The interval is updated before enabling, so the timer starts with the current value.
 			timer3.Interval = ((int)nudScanInterval.Value)*1000;
